@@ -158,7 +158,7 @@ namespace LorsaRa.Products.WPF.Conditions
       editor._groupHierarchicalTemplate =
         new HierarchicalDataTemplate(typeof(Product));
       editor._groupHierarchicalTemplate.ItemsSource =
-        new Binding("Children") { Converter = NotifyChangedToNotifyCollectionChangedListConverter<Product>.Instance, ConverterParameter = true };
+        new Binding("Children") { Converter = NotifyChangedToNotifyCollectionChangedListConverter<Group>.Instance, ConverterParameter = true };
       editor._groupHierarchicalTemplate.VisualTree =
         new FrameworkElementFactory(typeof(ContentControl));
       // The inner ContentControl is not focusable, so focus stays on the tree item and not on its
