@@ -2,16 +2,23 @@
 namespace LorsaRa.UI.WPF
 {
   using System;
+  using System.Collections;
+  using System.Collections.Generic;
+  using System.Collections.Specialized;
   using System.ComponentModel;
   using System.Configuration;
   using System.Diagnostics;
+  using System.Globalization;
   using System.Windows;
   using System.Windows.Controls;
+  using System.Windows.Controls.Primitives;
   using System.Windows.Data;
   using System.Windows.Documents;
   using System.Windows.Input;
   using System.Windows.Media;
   using System.Windows.Navigation;
+
+  using LorsaRa.Common.PropertyDefinitions;
 
   public static class CommandHelper
   {
@@ -66,6 +73,190 @@ namespace LorsaRa.UI.WPF
     {
       if (Application.Current != null)
         Application.Current.Exit += (sender, e) => settings.Save();
+    }
+
+    /// <summary>
+    /// Gives a data grid one column per property, the cell showing the property's value for the
+    /// row; a collection that notifies its changes is followed.
+    /// </summary>
+    public static readonly DependencyProperty PropertyColumnsProperty =
+      DependencyProperty.RegisterAttached("PropertyColumns", typeof(IEnumerable<IProperty>), typeof(Helper),
+        new PropertyMetadata(OnPropertyColumnsChanged));
+
+    /// <summary>
+    /// Keeps the selected items of a multi-selector and a list in step both ways.
+    /// </summary>
+    public static readonly DependencyProperty SelectedItemsProperty =
+      DependencyProperty.RegisterAttached("SelectedItems", typeof(IList), typeof(Helper),
+        new PropertyMetadata(OnSelectedItemsChanged));
+
+    /// <summary>
+    /// Shows an inline, such as a hyperlink that a converter made, as the content of a text block.
+    /// </summary>
+    public static readonly DependencyProperty InlineProperty =
+      DependencyProperty.RegisterAttached("Inline", typeof(Inline), typeof(Helper),
+        new PropertyMetadata(OnInlineChanged));
+
+    public static IEnumerable<IProperty> GetPropertyColumns(DependencyObject element)
+    {
+      return (IEnumerable<IProperty>)element.GetValue(PropertyColumnsProperty);
+    }
+
+    public static void SetPropertyColumns(DependencyObject element, IEnumerable<IProperty> value)
+    {
+      element.SetValue(PropertyColumnsProperty, value);
+    }
+
+    public static IList GetSelectedItems(DependencyObject element)
+    {
+      return (IList)element.GetValue(SelectedItemsProperty);
+    }
+
+    public static void SetSelectedItems(DependencyObject element, IList value)
+    {
+      element.SetValue(SelectedItemsProperty, value);
+    }
+
+    public static Inline GetInline(DependencyObject element)
+    {
+      return (Inline)element.GetValue(InlineProperty);
+    }
+
+    public static void SetInline(DependencyObject element, Inline value)
+    {
+      element.SetValue(InlineProperty, value);
+    }
+
+    private static void OnPropertyColumnsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+    {
+      var grid = (DataGrid)d;
+      var notifying = e.NewValue as INotifyCollectionChanged;
+      if (notifying != null)
+      {
+        NotifyCollectionChangedEventHandler onChanged = null;
+        onChanged = (sender, args) =>
+        {
+          if (sender == GetPropertyColumns(grid))
+            FillColumns(grid);
+          else
+            ((INotifyCollectionChanged)sender).CollectionChanged -= onChanged;
+        };
+        notifying.CollectionChanged += onChanged;
+      }
+      FillColumns(grid);
+    }
+
+    private static void FillColumns(DataGrid grid)
+    {
+      grid.Columns.Clear();
+      var properties = GetPropertyColumns(grid);
+      if (properties == null)
+        return;
+      foreach (var property in properties)
+      {
+        var binding = new MultiBinding { Converter = PropertyValueConverter.Instance };
+        binding.Bindings.Add(new Binding { Source = property });
+        binding.Bindings.Add(new Binding());
+        grid.Columns.Add(new DataGridTextColumn { Header = property.Name, Binding = binding });
+      }
+    }
+
+    private static void OnSelectedItemsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+    {
+      var selector = (MultiSelector)d;
+      var list = e.NewValue as IList;
+      if (list == null)
+        return;
+
+      var updating = false;
+      SelectionChangedEventHandler onSelectionChanged = null;
+      onSelectionChanged = (sender, args) =>
+      {
+        if (GetSelectedItems(selector) != list)
+          selector.SelectionChanged -= onSelectionChanged;
+        else if (!updating)
+        {
+          updating = true;
+          foreach (var item in args.RemovedItems)
+            list.Remove(item);
+          foreach (var item in args.AddedItems)
+            list.Add(item);
+          updating = false;
+        }
+      };
+      NotifyCollectionChangedEventHandler onListChanged = null;
+      onListChanged = (sender, args) =>
+      {
+        if (GetSelectedItems(selector) != list)
+          ((INotifyCollectionChanged)list).CollectionChanged -= onListChanged;
+        else if (!updating)
+        {
+          updating = true;
+          selector.SelectedItems.Clear();
+          foreach (var item in list)
+            if (selector.Items.Contains(item))
+              selector.SelectedItems.Add(item);
+          updating = false;
+        }
+      };
+      selector.SelectionChanged += onSelectionChanged;
+      var notifying = list as INotifyCollectionChanged;
+      if (notifying != null)
+        notifying.CollectionChanged += onListChanged;
+      onListChanged(list, null);
+    }
+
+    private static void OnInlineChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+    {
+      var text = (TextBlock)d;
+      text.Inlines.Clear();
+      if (e.NewValue != null)
+        text.Inlines.Add((Inline)e.NewValue);
+    }
+  }
+
+  /// <summary>
+  /// The value of a property (the first value) for an item (the second), as text where text is
+  /// asked for.
+  /// </summary>
+  public class PropertyValueConverter : IMultiValueConverter
+  {
+    public static readonly PropertyValueConverter Instance = new PropertyValueConverter();
+
+    public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+    {
+      var property = values[0] as IProperty;
+      var value = property == null ? null : property.GetValue(values[1]);
+      return targetType == typeof(string) ? System.Convert.ToString(value, culture) : value;
+    }
+
+    public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
+    {
+      throw new NotSupportedException();
+    }
+  }
+
+  /// <summary>
+  /// The properties that a property provider (the first value) gives for an item (the second),
+  /// passed on through the converter given as parameter.
+  /// </summary>
+  public class ItemPropertiesConverter : IMultiValueConverter
+  {
+    public static readonly ItemPropertiesConverter Instance = new ItemPropertiesConverter();
+
+    public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+    {
+      var provider = values[0] as IPropertyProvider;
+      if (provider == null || values[1] == null)
+        return null;
+      var properties = provider.GetProperties(values[1]);
+      var next = parameter as IValueConverter;
+      return next == null ? properties : next.Convert(properties, targetType, null, culture);
+    }
+
+    public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
+    {
+      throw new NotSupportedException();
     }
   }
 
