@@ -463,8 +463,8 @@ namespace LorsaRa.UI.WPF
     }
 
     /// <summary>
-    /// Selects the generated container of <see cref="SelectedItem"/>; one not generated yet is
-    /// selected once it is.
+    /// Selects the generated container of <see cref="SelectedItem"/>; a top-level one not generated
+    /// yet is selected once the tree generates its containers.
     /// </summary>
     private void SelectContainer()
     {
