@@ -45,7 +45,7 @@ namespace LorsaRa.Products.WPF.Catalog
 
     protected override FrameworkElement CreateContent()
     {
-      var grid = new DockPanel { Margin = new Thickness(5, 5, 5, 0), LastChildFill = true };
+      var panel = new DockPanel { Margin = new Thickness(5, 5, 5, 0), LastChildFill = true };
       var catalog = new ProductCatalog();
       UserSettings.Helper.SetControlPath(catalog, "ProductFromCatalogFactory");
       // The static getters only receive the control, so the catalogue carries this factory in its
@@ -71,9 +71,9 @@ namespace LorsaRa.Products.WPF.Catalog
       // child takes the remaining space.
       DockPanel.SetDock(cloneCheckBox, Dock.Bottom);
       DockPanel.SetDock(catalog, Dock.Top);
-      grid.Children.Add(cloneCheckBox);
-      grid.Children.Add(catalog);
-      return grid;
+      panel.Children.Add(cloneCheckBox);
+      panel.Children.Add(catalog);
+      return panel;
     }
 
     /// <summary>
@@ -103,8 +103,8 @@ namespace LorsaRa.Products.WPF.Catalog
     /// </summary>
     private static bool CanGetProductFromCatalog(FrameworkElement control)
     {
-      var product = LorsaRa.UI.WPF.Helper.FindChild<ProductCatalog>(control);
-      return product.SelectedProducts.Count == 1;
+      var catalog = LorsaRa.UI.WPF.Helper.FindChild<ProductCatalog>(control);
+      return catalog.SelectedProducts.Count == 1;
     }
 
     /// <summary>
