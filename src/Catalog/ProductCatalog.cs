@@ -154,8 +154,6 @@ namespace LorsaRa.Products.WPF.Catalog
           return;
       }
 
-      var spec = product.Specification;
-
       var productEditor =
         new ValueControl
         {
