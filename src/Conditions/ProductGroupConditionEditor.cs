@@ -156,7 +156,7 @@ namespace LorsaRa.Products.WPF.Conditions
       // The wrapper is built in code so each node shows the chosen GroupTemplate while Children
       // supplies its child items.
       editor._groupHierarchicalTemplate =
-        new HierarchicalDataTemplate(typeof(Product));
+        new HierarchicalDataTemplate(typeof(Group));
       editor._groupHierarchicalTemplate.ItemsSource =
         new Binding("Children") { Converter = NotifyChangedToNotifyCollectionChangedListConverter<Group>.Instance, ConverterParameter = true };
       editor._groupHierarchicalTemplate.VisualTree =
