@@ -11,7 +11,7 @@ namespace LorsaRa.Products.WPF
 	/// </summary>
 	public class ResourceValue<T> : ResourceValueBase<T>
 	{
-        public class Activator : ResourceValueBase<T>.Activator
+        public new class Activator : ResourceValueBase<T>.Activator
         {
             /// <summary>
             /// Lets the base Activator create this subtype by name instead of the base type.
